@@ -225,6 +225,7 @@ public class Game : MonoBehaviour
 
 	void setLeftNo (int no)
 	{
+		leftNo_lab.text = no.ToString ();
 	}
 
     public TextMesh leftNo_lab;
