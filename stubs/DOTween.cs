@@ -14,7 +14,7 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening
 {
-	public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+	public enum LogBehaviour { ErrorsOnly }
 
 	public enum Ease { Linear, OutQuad, OutBounce, OutElastic }
 

@@ -136,7 +136,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time => (float)Engine.now;
-		public static float deltaTime => Engine.fixedStep;
 	}
 
 	/// <summary>

@@ -96,9 +96,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random random = new System.Random ();
+		static readonly System.Random random = new System.Random ();
 		public static int Range (int min, int max) => random.Next (min, max);
-		public static void InitState (int seed) => random = new System.Random (seed);
 	}
 
 	public static class Mathf
