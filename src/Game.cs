@@ -38,7 +38,7 @@ public class Game : MonoBehaviour
 			PlayerPrefs.DeleteAll ();
 		}
 
-		lau = Application.systemLanguage;
+		language = Application.systemLanguage;
 
 		// The best score is stored as a string. A saved value that is not a number makes int.Parse
 		// throw.
@@ -84,7 +84,7 @@ public class Game : MonoBehaviour
     public bool bestUp;
     public TextMesh best_label;
 
-    public static SystemLanguage lau;
+    public static SystemLanguage language;
 
     public static States state;
 
@@ -696,11 +696,11 @@ public class Game : MonoBehaviour
         upLevelNo();
 
         int startNo = getStartNo();
-        // This local levelNo hides the field. The row spans columns from startNo up to startNo
-        // plus this.levelNo. For example, field 4 gives startNo 1 and columns 1 to 4.
-        int levelNo = getStartNo() + this.levelNo;
+        // The row spans columns from startNo up to startNo plus levelNo. For example, levelNo 4
+        // gives startNo 1 and columns 1 to 4.
+        int endNo = startNo + levelNo;
 
-        for (int i = startNo; i < levelNo; ++i) {
+        for (int i = startNo; i < endNo; ++i) {
 			
 
             int type = Random.Range(0, tile_top);
@@ -837,7 +837,7 @@ public class Game : MonoBehaviour
 
             new_str += str[i];
             cLen ++;
-            if (lau == (SystemLanguage)(SystemLanguage.Chinese))
+            if (language == (SystemLanguage)(SystemLanguage.Chinese))
             {
                 if (str[i] == 65292)
                 {
@@ -861,7 +861,7 @@ public class Game : MonoBehaviour
         //add mid space
         int midLen=0;
 
-        if (lau == (SystemLanguage)(SystemLanguage.Chinese))
+        if (language == (SystemLanguage)(SystemLanguage.Chinese))
         {
 
             // Subtracting 2 leaves the author line two characters longer than a plain fit, which
@@ -918,7 +918,7 @@ public class Game : MonoBehaviour
     {
         if (emoji == null) {
 
-			if (lau == SystemLanguage.Chinese) {
+			if (language == SystemLanguage.Chinese) {
 				emoji_asset = Resources.Load ("emoji") as TextAsset;
 			} else {
 
@@ -929,7 +929,7 @@ public class Game : MonoBehaviour
 
 		}
         isShowEmoji = true;
-        int ad_tea = PlayerPrefs.GetInt("tea",0);
+        int quote_no = PlayerPrefs.GetInt("tea",0);
         GameObject text_o = endBc.transform.FindChild("text").gameObject;
         text_o.SetActive(true);
        
@@ -937,12 +937,12 @@ public class Game : MonoBehaviour
 
         // The text file holds pairs of lines, quote then author, so entry n uses lines 2n and
         // 2n+1. The saved index wraps to 0 after the last full pair.
-        string autor_str = "--" + emoji[ad_tea*2 +1] + "--";
-        tx.text = lineStr(emoji[ad_tea * 2], autor_str);
-        ad_tea++;
-        if (ad_tea < emoji.Length/2)
+        string autor_str = "--" + emoji[quote_no*2 +1] + "--";
+        tx.text = lineStr(emoji[quote_no * 2], autor_str);
+        quote_no++;
+        if (quote_no < emoji.Length/2)
         {
-            PlayerPrefs.SetInt("tea", ad_tea);
+            PlayerPrefs.SetInt("tea", quote_no);
         }
         else
         {
@@ -1066,15 +1066,14 @@ public class Game : MonoBehaviour
             int range = 1;
 			flushTable ();
 			Vector2 oriPt=obj.GetComponent<Tile>().ptId;
-			// Despite the names, max is the lower corner and mix the upper one.
-			Vector2 max = new Vector2 (oriPt.x - range, oriPt.y - range);
-			Vector2 mix = new Vector2 (oriPt.x+ range, oriPt.y+ range);
+			Vector2 min = new Vector2 (oriPt.x - range, oriPt.y - range);
+			Vector2 max = new Vector2 (oriPt.x+ range, oriPt.y+ range);
             int num = 0;
 			IDictionaryEnumerator iter = tiles_table.GetEnumerator ();
 			while (iter.MoveNext ()) {
 				Vector2 tmp = (Vector2)iter.Key;
 				
-					if (tmp.x >= max.x && tmp.x <= mix.x && tmp.y >= max.y && tmp.y <= mix.y) {
+					if (tmp.x >= min.x && tmp.x <= max.x && tmp.y >= min.y && tmp.y <= max.y) {
 						movto(iter.Value as GameObject ,obj.transform.position, 0);
 						num++;
 				}
@@ -1315,7 +1314,7 @@ public class Game : MonoBehaviour
         }
     }	
 
-	bool isThree_con (ArrayList list)
+	bool isFour_con (ArrayList list)
 	{
 		if (list.Count >= 4) {
 			return true;
@@ -1334,9 +1333,9 @@ public class Game : MonoBehaviour
         
 		list.Add (obj);
 		int type = obj.GetComponent<Tile>().type;
-		int aa = 0;
+		int visitCount = 0;
 		for (int i = 0; i < list.Count; ++i) {
-			aa++;
+			visitCount++;
 			GameObject tmp = list [i] as GameObject;
 			Vector2 pt = tmp.GetComponent<Tile> ().ptId;
 			Vector2 pt_top = new Vector2 (pt.x, pt.y + 1);
@@ -1366,10 +1365,9 @@ public class Game : MonoBehaviour
 				}
 			}
 		}
-		// aa counts the tiles visited, so this logs only a group larger than ten tiles and does
-		// not stop the walk.
-		if (aa > 10) {
-			PriErr (false, "getConectTiles=" + aa);
+		// Logs only a group larger than ten tiles and does not stop the walk.
+		if (visitCount > 10) {
+			PriErr (false, "getConectTiles=" + visitCount);
 		}
 		return list;
 	}
@@ -1546,9 +1544,9 @@ public class Game : MonoBehaviour
 
 		obj.transform.GetComponent<Renderer> ().material.color = col;
 		Texture2D tex =Resources.Load("dot_"+r_len) as Texture2D;
-		Sprite textureRect = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0.5f, 0.5f));
+		Sprite sprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0.5f, 0.5f));
 
-		obj.GetComponent<SpriteRenderer> ().sprite = textureRect;
+		obj.GetComponent<SpriteRenderer> ().sprite = sprite;
 	}
 
     void noSignMove(char type, Vector2 pt)
@@ -1612,7 +1610,7 @@ public class Game : MonoBehaviour
     {
         string name;
         
-        if (lau == SystemLanguage.English)
+        if (language == SystemLanguage.English)
         {
             name = "help" + index + "_e";
         }
