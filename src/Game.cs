@@ -821,7 +821,7 @@ public class Game : MonoBehaviour
 	public GameObject sound_sign;
     /// <summary>
     /// Wraps a quote for the end screen and puts the author on a right-aligned line below it.
-    /// Chinese text breaks after each character 65292 and tracks the longest line. Other languages
+    /// Chinese text breaks after each full-width comma and tracks the longest line. Other languages
     /// break every 25 characters. str must not be empty, since str[0] is read first.
     /// </summary>
     string lineStr(string str, string autor_str)
@@ -837,9 +837,9 @@ public class Game : MonoBehaviour
 
             new_str += str[i];
             cLen ++;
-            if (language == (SystemLanguage)(SystemLanguage.Chinese))
+            if (language == SystemLanguage.Chinese)
             {
-                if (str[i] == 65292)
+                if (str[i] == '，')
                 {
                     if (cLen > maxLen)
                     {
@@ -861,7 +861,7 @@ public class Game : MonoBehaviour
         //add mid space
         int midLen=0;
 
-        if (language == (SystemLanguage)(SystemLanguage.Chinese))
+        if (language == SystemLanguage.Chinese)
         {
 
             // Subtracting 2 leaves the author line two characters longer than a plain fit, which
@@ -1128,7 +1128,7 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// prop1 waits one second, the length of the hideProp slide.
+	/// prop1 waits one second, so the hideProp slide has ended.
 	/// </summary>
 	public void tapProp1 ()
 	{
@@ -1141,7 +1141,7 @@ public class Game : MonoBehaviour
 	{
 		game_mode = t;
 		// In any mode other than 0, child 0 of each tile and of the first prop is shown.
-		bool isShow = t == 0 ? false : true;
+		bool isShow = t != 0;
 		foreach (Transform item in tile_par.transform) {
 			item.GetChild (0).gameObject.SetActive (isShow);	
 		}
@@ -1163,10 +1163,9 @@ public class Game : MonoBehaviour
         {
             t = 0;
         }
-        int typeTile = t;
-        GameObject o = getTile(typeTile);
+        GameObject o = getTile(t);
         tap_obj.GetComponent<SpriteRenderer>().sprite = o.GetComponent<SpriteRenderer>().sprite;
-        tap_obj.GetComponent<Tile>().type = typeTile;
+        tap_obj.GetComponent<Tile>().type = t;
         Destroy(o);
 
         return true;
@@ -1187,10 +1186,9 @@ public class Game : MonoBehaviour
 			} else {
 				t = 0;
 			}
-			int typeTile = t;
-			GameObject o = getTile (typeTile);
+			GameObject o = getTile (t);
 			tap_obj.GetComponent<SpriteRenderer> ().sprite = o.GetComponent<SpriteRenderer> ().sprite;
-			tap_obj.GetComponent<Tile> ().type = typeTile;
+			tap_obj.GetComponent<Tile> ().type = t;
 			Destroy (o);
 			Sound.instance.soundAt (10, 0.5f,0,true);
             return true;
@@ -1283,27 +1281,26 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Advances levelNo by at most one step on each new line, at scores 500, 1000 and 2000. From 7
-    /// on it stays the same. The divisor t is 1, so it changes nothing.
+    /// on it stays the same.
     /// </summary>
     void upLevelNo()
     {
-        int t= 1;
         switch (levelNo)
         {
             case 4:
-              if (passNo >= 500/t)
+              if (passNo >= 500)
               {
                 nextLevel();
               }
                 break;
             case 5:
-                if (passNo >= 1000/t)
+                if (passNo >= 1000)
                 {
                 nextLevel();
                 }
                 break;
             case 6:
-                if (passNo >= 2000/t)
+                if (passNo >= 2000)
                 {
                     nextLevel();
                 }
@@ -1590,7 +1587,7 @@ public class Game : MonoBehaviour
     /// </summary>
     public void delay_do (DG.Tweening.Core.TweenCallback func, float de_time)
 	{
-		base.transform.DOMoveX (0, de_time  ).SetRelative ().OnComplete (func);
+		transform.DOMoveX (0, de_time  ).SetRelative ().OnComplete (func);
 	}
 
     //==========help info ====================
