@@ -87,7 +87,7 @@ public class GameTests
 		return output.ToString ();
 	}
 
-	// One test a job.
+	// What a player can do, one test each.
 
 	[Fact]
 	public void LaunchReadsBestAndThemeAndShowsTheMenu ()
@@ -260,7 +260,7 @@ public class GameTests
 		Assert.Equal (0, game.tile_par.transform.childCount);
 	}
 
-	// The rules the jobs rest on.
+	// The rules behind those moves.
 
 	[Fact]
 	public void ALineScoresOneToNAndTilesAboveTwoRemovedFallTwo ()
